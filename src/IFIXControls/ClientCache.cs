@@ -237,6 +237,7 @@ namespace SYTERIA.IFIXControls
             snap.TestingPointKey = info.TestingPointKey;
             snap.WindturbineId = info.WindturbineId;
             snap.WindturbineName = info.WindturbineName;
+            snap.ObjectId = info.ObjectId;
             return snap;
         }
 
@@ -518,6 +519,61 @@ namespace SYTERIA.IFIXControls
         /// Turbine ids that Shell's picture lookup matches for turbine alarms.
         /// </summary>
         public HashSet<string> Windturbines { get; set; }
+    }
+    public class PicMappingConfig
+    {
+        readonly string _defaultConfigFileName = "PicMapping.xml";
+        readonly string _defaultConfigFilePath = @"c:\AlertControls\";
+        IList<PicMappingModel> lstConfig;
+        public IList<PicMappingModel> PicMappingList
+        {
+            get
+            {
+                if (lstConfig == null) LoadConfig();
+                return lstConfig;
+            }
+        }
+
+        private void LoadConfig()
+        {
+            try
+            {
+                // Same folders and rules as MenuMappingConfig.
+                string fullFile = AppDomain.CurrentDomain.BaseDirectory + @"Config\" + _defaultConfigFileName;
+                if (!System.IO.File.Exists(fullFile))
+                {
+                    fullFile = _defaultConfigFilePath + @"config\" + _defaultConfigFileName;
+                    if (!System.IO.File.Exists(fullFile)) throw new AppConfigException("找不到配置文件！");
+                }
+
+                System.Xml.XmlReaderSettings settings = new System.Xml.XmlReaderSettings();
+                settings.IgnoreComments = true;//忽略文档里面的注释
+                using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(fullFile, settings))
+                {
+                    System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+                    doc.Load(reader);
+                    lstConfig = new List<PicMappingModel>();
+                    foreach (System.Xml.XmlNode x in doc.DocumentElement.ChildNodes)
+                    {
+                        PicMappingModel m = new PicMappingModel();
+                        m.PicName = x.Attributes["picname"] == null ? "" : x.Attributes["picname"].Value;
+                        m.StationId = x.Attributes["stationid"] == null ? "" : x.Attributes["stationid"].Value;
+                        m.ProjectId = x.Attributes["projectid"] == null ? "" : x.Attributes["projectid"].Value;
+                        m.Category = x.Attributes["category"] == null ? "" : x.Attributes["category"].Value;
+                        string windturbines = x.Attributes["windturbines"] == null ? "" : x.Attributes["windturbines"].Value;
+                        // The turbine ids are one comma-separated attribute; an absent one gives an empty set.
+                        m.Windturbines = new HashSet<string>(windturbines.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                        // Entries without a picture name or station are dropped.
+                        if (string.IsNullOrEmpty(m.PicName) || string.IsNullOrEmpty(m.StationId)) continue;
+                        lstConfig.Add(m);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new AppConfigException(ex);
+            }
+        }
     }
     #endregion
 }

@@ -412,7 +412,7 @@ namespace SYTERIA.Alert.IFIXControls
 
                 string filter = CreateFilter();
                 int count = 0;
-                var filterList = asc.GetAlertInfosPage(filter, pageToNavigate, pageConfig.PageSize, out count);
+                var filterList = asc.GetAlertInfosPage(filter, pageToNavigate, pageConfig.PageSize, ref count);
 
                 AlertList.ItemsSource = filterList;
                 // The count is stored before CalculatePaginator runs, because it reads

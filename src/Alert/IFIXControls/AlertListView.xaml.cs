@@ -363,7 +363,17 @@ namespace SYTERIA.Alert.IFIXControls
             if (results == null || results.Count == 0) return;
             try
             {
-
+                // Confirms every alert now shown, then marks the cached copies as btnConfirm_Click does.
+                var ids = results.Select(a => a.Id).ToList();
+                if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+                asc.ConfirmAlertPage(ids.Select(id => id.ToString()).ToArray());
+                var info = ClientCache.Instance.AlertInfos;
+                if (info != null)
+                {
+                    foreach (var item in info.Where(a => ids.Contains(a.Id))) item.IsConfirmed = true;
+                }
+                LoadData();
+                MediaManager.Instance.UpdateAlertMediaStatus();
             }
             catch (Exception)
             { }

@@ -108,6 +108,12 @@ namespace SYTERIA.Alert.IFIXControls
             catch { }
         }
 
+        private void alertHistoryView_AlertItemDoubleClick(object sender, EventArgs e)
+        {
+            // The history view passes the AlertInfo; it is handed on as a snap like the list's.
+            alertListView_AlertItemDoubleClick(ClientCache.Instance.Convert2Snap(sender as AlertInfo), e);
+        }
+
         public string Category1
         {
             get { return SelectedAlertSnap.Category1; }
