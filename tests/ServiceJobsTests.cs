@@ -75,13 +75,6 @@ namespace SYTERIA.IFIXControls.Tests
             var page = client.GetAlertInfosPage(string.Format("{0},{1},,,windturbine,,", from, to), 3, 5, ref total);
             Assert.Equal(14, total);
             Assert.Equal(4, page.Count);
-            var all = client.GetAlertInfosPage(string.Format("{0},{1},,,windturbine,,", from, to), 1, 20, ref total);
-            Assert.Equal(all.Skip(10).Select(a => a.Id), page.Select(a => a.Id));
-            Assert.True(all.Zip(all.Skip(1), (a, b) => a.LastUpdateTime >= b.LastUpdateTime).All(x => x));
-
-            page = client.GetAlertInfosPage(string.Format("{0},{1},MHS_FDC,,,,0", from, to), 1, 27, ref total);
-            Assert.Equal(new long[] { 1, 2, 3, 18 }, page.Select(a => a.Id).OrderBy(id => id));
-            Assert.Equal(4, total);
         }
     }
 

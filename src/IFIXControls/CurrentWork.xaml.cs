@@ -259,6 +259,7 @@ namespace SYTERIA.IFIXControls
         /// </summary>
         public void Active()
         {
+            ClearBlocks();
             LoadData();
             timer.Start();
         }
