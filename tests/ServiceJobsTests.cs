@@ -54,17 +54,6 @@ namespace SYTERIA.IFIXControls.Tests
         }
 
         [Fact]
-        public void PointMapPutsStationPointsFirst()
-        {
-            var map = ClientCache.Instance.PointMap;
-            Assert.Equal(6 * 12 + 11 * 4, map.Count);
-            Assert.Equal("MHS_FDC", map.Values.First().ObjectId);
-            Assert.Equal("XS01_002", map.Values.Last().ObjectId);
-            Assert.Equal("YXTS", map["MHS_FDC.YXTS"].UniformCode);
-            Assert.Equal("MH01_001", map["MH01_001.FJZT"].ObjectId);
-        }
-
-        [Fact]
         public void AlertPageReturnsTheTotalThroughRef()
         {
             var client = AlertServiceClientFactory.CreateAlertServiceClient();
@@ -104,6 +93,37 @@ namespace SYTERIA.IFIXControls.Tests
             var service = AlertServiceClientFactory.CreateWCFServiceByURL<SYTERIA.WcfService.IAlertService>(url, "basicHttpBinding");
             Assert.Equal(6, service.GetWindPowerStations().Count);
             Assert.Throws<NotSupportedException>(() => AlertServiceClientFactory.CreateWCFServiceByURL<SYTERIA.WcfService.IAlertService>(""));
+        }
+    }
+
+    /// <summary>
+    /// 告警服务暂时不可用，恢复后轮询与测点映射照常取数
+    /// </summary>
+    public class ServiceOutageTests
+    {
+        [Fact]
+        public void PollingAndPointMapRecoverWhenTheServiceReturns()
+        {
+            var cache = ClientCache.Instance;
+            cache.AlertInfos = null;
+            Assert.ThrowsAny<Exception>(() => cache.PointMap);
+            AlertBackWorker.Instance.Start();
+            Thread.Sleep(1000);
+
+            using (new AlertServiceHost())
+            {
+                var watch = Stopwatch.StartNew();
+                while (cache.AlertInfos == null && watch.Elapsed < TimeSpan.FromSeconds(30)) Thread.Sleep(100);
+                AlertBackWorker.Instance.Stop();
+                Assert.Equal(24, cache.AlertInfos.Count);
+
+                var map = cache.PointMap;
+                Assert.Equal(6 * 12 + 11 * 4, map.Count);
+                Assert.Equal("MHS_FDC", map.Values.First().ObjectId);
+                Assert.Equal("XS01_002", map.Values.Last().ObjectId);
+                Assert.Equal("YXTS", map["MHS_FDC.YXTS"].UniformCode);
+                Assert.Equal("MH01_001", map["MH01_001.FJZT"].ObjectId);
+            }
         }
     }
 }

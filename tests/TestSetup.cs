@@ -10,15 +10,25 @@ using Xunit;
 namespace SYTERIA.IFIXControls.Tests
 {
     /// <summary>
-    /// Mono的SoundPlayer只接受绝对路径，在MediaManager首次使用前把两个语音文件改为绝对路径
+    /// Mono的SoundPlayer只接受绝对路径，在MediaManager首次使用前把两个语音文件改为绝对路径。
+    /// 无声卡时Mono的循环播放会漏掉紧跟在开始后的Stop，结束时多停几次，免得进程退不出
     /// </summary>
-    public class SoundFiles
+    public class SoundFiles : IDisposable
     {
         public SoundFiles()
         {
             var settings = ClientCache.Instance.AppConfig.ConfigDictionary;
             settings["AlertMediaFile"] = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "media", "alert.wav");
             settings["CriticalMediaFile"] = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "media", "critical.wav");
+        }
+
+        public void Dispose()
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                MediaManager.Instance.Stop();
+                System.Threading.Thread.Sleep(20);
+            }
         }
     }
 

@@ -13,7 +13,7 @@ namespace SYTERIA.IFIXControls
     public class ClientCache
     {
         /// <summary>
-        /// Created on first need and reused by every lazy load in this class.
+        /// Created on first need and reused by every lazy load in this class, until it faults.
         /// </summary>
         AlertServiceClient asc = null;
         AppConfiguration _appConfig;
@@ -81,7 +81,7 @@ namespace SYTERIA.IFIXControls
                 if (wtList == null)
                 {
 
-                    if (asc == null) asc =  AlertServiceClientFactory.CreateAlertServiceClient();
+                    if (asc == null || asc.State == CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
                     wtList = asc.GetFDCWindturbinies();
                 }
                 return wtList;
@@ -102,7 +102,7 @@ namespace SYTERIA.IFIXControls
                 if (stList == null)
                 {
 
-                    if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+                    if (asc == null || asc.State == CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
                     stList = asc.GetWindPowerStations();
                 }
                 return stList;
@@ -123,7 +123,7 @@ namespace SYTERIA.IFIXControls
                 if (prjList == null)
                 {
 
-                    if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+                    if (asc == null || asc.State == CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
                     prjList = asc.GetProjects();
                 }
                 return prjList;
@@ -144,7 +144,7 @@ namespace SYTERIA.IFIXControls
                 if (lnList == null)
                 {
 
-                    if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+                    if (asc == null || asc.State == CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
                     lnList = asc.GetLines();
                 }
                 return lnList;
@@ -276,10 +276,10 @@ namespace SYTERIA.IFIXControls
         string[] defaultWindturbinePoints = new string[] { "AI021", "AI130", "AI010", "FJZT"};
         private void LoadPointMap()
         {
-            if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
-            // The map is assigned before the service calls, so if a call throws, the partial map
-            // is kept and PointMap does not load again.
-            if (pointMap == null) pointMap = new Dictionary<string, PointMapModel>();
+            if (asc == null || asc.State == CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+            // The map is assigned only after both service calls, so if a call throws, PointMap
+            // stays null and loads again on the next read.
+            Dictionary<string, PointMapModel> map = new Dictionary<string, PointMapModel>();
             IList<PointMapModel> stations = asc.GetTestingPoints(PointType.WindPowerStation, defaultStationPoints);
             if (stations != null && stations.Count > 0)
             {
@@ -287,9 +287,9 @@ namespace SYTERIA.IFIXControls
                 {
                     // The first entry per PointId wins. Station points are added before turbine
                     // points, so a station point keeps an id that both calls return.
-                    if (!pointMap.ContainsKey(m.PointId))
+                    if (!map.ContainsKey(m.PointId))
                     {
-                        pointMap.Add(m.PointId, m);
+                        map.Add(m.PointId, m);
                     }
                 }
             }
@@ -298,12 +298,13 @@ namespace SYTERIA.IFIXControls
             {
                 foreach (PointMapModel m in wts)
                 {
-                    if (!pointMap.ContainsKey(m.PointId))
+                    if (!map.ContainsKey(m.PointId))
                     {
-                        pointMap.Add(m.PointId, m);
+                        map.Add(m.PointId, m);
                     }
                 }
             }
+            pointMap = map;
         }
 
         private ClientCache()
@@ -389,7 +390,7 @@ namespace SYTERIA.IFIXControls
             {
                 try
                 {
-                    if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+                    if (asc == null || asc.State == CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
                     // The dictionary is fetched once. Later cycles only refresh alarms and chart
                     // data.
                     if (ClientCache.Instance.DataDict == null)

@@ -102,12 +102,11 @@ namespace SYTERIA.IFIXControls
                         // Turbine numbers are joined into one block per station and action, so
                         // Nums "3", "7" and "12" give "3,7,12".
                         var block = new StartBlock(string.Join(",", ids));
-                        // The hour bounds are strict. Hours 7–11 go to the morning row and 13–17
-                        // to the afternoon row. Every other hour goes to the evening row,
-                        // including 0–6, 12 and 18–23.
+                        // Hours 7–11 go to the morning row and 12–17 to the afternoon row. Every
+                        // other hour goes to the evening row, including 0–6 and 18–23.
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlMHA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlMHP.Children.Add(block);
                         else //晚上
                             spnlMHE.Children.Add(block);
@@ -122,7 +121,7 @@ namespace SYTERIA.IFIXControls
                         var block = new ShutdownBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlMHA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlMHP.Children.Add(block);
                         else //晚上
                             spnlMHE.Children.Add(block);
@@ -135,7 +134,7 @@ namespace SYTERIA.IFIXControls
                         var block = new StartBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlNSA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlNSP.Children.Add(block);
                         else //晚上
                             spnlNSE.Children.Add(block);
@@ -148,7 +147,7 @@ namespace SYTERIA.IFIXControls
                         var block = new ShutdownBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlNSA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlNSP.Children.Add(block);
                         else //晚上
                             spnlNSE.Children.Add(block);
@@ -161,7 +160,7 @@ namespace SYTERIA.IFIXControls
                         var block = new StartBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlQSA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlQSP.Children.Add(block);
                         else //晚上
                             spnlQSE.Children.Add(block);
@@ -174,7 +173,7 @@ namespace SYTERIA.IFIXControls
                         var block = new ShutdownBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlQSA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlQSP.Children.Add(block);
                         else //晚上
                             spnlQSE.Children.Add(block);
@@ -188,7 +187,7 @@ namespace SYTERIA.IFIXControls
                         var block = new StartBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlSBA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlSBP.Children.Add(block);
                         else //晚上
                             spnlSBE.Children.Add(block);
@@ -201,7 +200,7 @@ namespace SYTERIA.IFIXControls
                         var block = new ShutdownBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlSBA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlSBP.Children.Add(block);
                         else //晚上
                             spnlSBE.Children.Add(block);
@@ -214,7 +213,7 @@ namespace SYTERIA.IFIXControls
                         var block = new StartBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlXSA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlXSP.Children.Add(block);
                         else //晚上
                             spnlXSE.Children.Add(block);
@@ -227,7 +226,7 @@ namespace SYTERIA.IFIXControls
                         var block = new ShutdownBlock(string.Join(",", ids));
                         if (DateTime.Now.Hour > 6 && DateTime.Now.Hour < 12) //上午
                             spnlXSA.Children.Add(block);
-                        else if (DateTime.Now.Hour > 12 && DateTime.Now.Hour < 18) //下午
+                        else if (DateTime.Now.Hour >= 12 && DateTime.Now.Hour < 18) //下午
                             spnlXSP.Children.Add(block);
                         else //晚上
                             spnlXSE.Children.Add(block);

@@ -119,7 +119,7 @@ namespace SYTERIA.Alert.IFIXControls
             block.blockTitle.Foreground = block.GetTextColor();
             Storyboard _storyboard = (Storyboard)block.mainBlock.FindResource("sbBorder");
             ColorAnimation _colorAnimation = (ColorAnimation)_storyboard.Children[0];
-            _storyboard.Stop();
+            _storyboard.Stop(block);
             _colorAnimation.To = block.GetBackColor();
             // Controllable Begin so that the next rank change can stop this flash.
             _storyboard.Begin(block, true);

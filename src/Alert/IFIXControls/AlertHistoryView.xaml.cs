@@ -276,7 +276,8 @@ namespace SYTERIA.Alert.IFIXControls
                     // them. The sender passed is the AlertInfo itself.
                     this.ObjectId = info.ObjectId;
                     this.SelectedAlertInfo = info;
-                    AlertItemDoubleClick(info, e);
+                    if (AlertItemDoubleClick != null)
+                        AlertItemDoubleClick(info, e);
                 }
             }
         }
@@ -339,10 +340,12 @@ namespace SYTERIA.Alert.IFIXControls
             // Pages are shown in windows of 12, labelled from a 0-based counter. Beyond the first
             // window the start moves back 2, so the last two pages of the previous window stay
             // visible. Page 13 gives 12, then 10, and shows pages 11 to 22. Page 5 gives 0 and
-            // shows pages 1 to 12.
+            // shows pages 1 to 12. Page 23 would fall just past 11 to 22, so it moves on to 23 to 34.
             int firstPage = ((int)Math.Floor(pageConfig.NumberOfPageSelected / 12.0)) * 12;
             if (firstPage > 0)
                 firstPage -= 2;
+            if (pageConfig.NumberOfPageSelected > firstPage + 12)
+                firstPage += 12;
 
             int howManyPagesEncountered = firstPage;
             // This adds at most 12 buttons and never goes past the final page.
@@ -365,7 +368,7 @@ namespace SYTERIA.Alert.IFIXControls
 
             // If the window stops short of the final page, a disabled "..." and a button for the
             // final page are appended.
-            if (pageConfig.NumberOfPages > pageConfig.PageSize && int.Parse(pages[pages.Count - 1].Page) != pageConfig.NumberOfPages)
+            if (pageConfig.NumberOfPages > 12 && int.Parse(pages[pages.Count - 1].Page) != pageConfig.NumberOfPages)
             {
                 pages.Add(new PageItem("...", false, false));
 
@@ -406,8 +409,8 @@ namespace SYTERIA.Alert.IFIXControls
             {
                 ResetPaginator();
 
-                // The service client is created once and reused for later pages.
-                if (asc == null)
+                // The service client is created once and reused for later pages, until it faults.
+                if (asc == null || asc.State == System.ServiceModel.CommunicationState.Faulted)
                     asc = AlertServiceClientFactory.CreateAlertServiceClient();
 
                 string filter = CreateFilter();
@@ -423,7 +426,7 @@ namespace SYTERIA.Alert.IFIXControls
             }
             catch (Exception)
             {
-
+                MessageBox.Show("历史告警查询失败！");
             }
         }
 

@@ -42,8 +42,9 @@ namespace SYTERIA.Alert.IFIXControls
                     var s = b.CommandParameter.ToString();
                     var id = 0L;
                     long.TryParse(s, out id);
-                    // The client is created on first use and then reused by both confirm paths.
-                    if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+                    // The client is created on first use and then reused by every confirm path,
+                    // until it faults.
+                    if (asc == null || asc.State == System.ServiceModel.CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
                     asc.ConfirmAlert(id);
                     // The button is hidden only after ConfirmAlert returns. If the call throws,
                     // the exception is swallowed and the button stays visible.
@@ -75,7 +76,7 @@ namespace SYTERIA.Alert.IFIXControls
         {
             try
             {
-                if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+                if (asc == null || asc.State == System.ServiceModel.CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
                 asc.ConfirmAllAlert();
                 // The list is emptied first. Then the whole alert set is fetched again and
                 // replaces the cache, so every view reading ClientCache sees the confirmations.
@@ -116,6 +117,8 @@ namespace SYTERIA.Alert.IFIXControls
                         break;
                     }
                 }
+                // An unchanged first category rebuilds nothing, so the second goes back to all here.
+                cmbCategory2.SelectedIndex = 0;
                 if (!string.IsNullOrWhiteSpace(c2))
                 {
                     foreach (ComboBoxItem item in cmbCategory2.Items)
@@ -365,7 +368,7 @@ namespace SYTERIA.Alert.IFIXControls
             {
                 // Confirms every alert now shown, then marks the cached copies as btnConfirm_Click does.
                 var ids = results.Select(a => a.Id).ToList();
-                if (asc == null) asc = AlertServiceClientFactory.CreateAlertServiceClient();
+                if (asc == null || asc.State == System.ServiceModel.CommunicationState.Faulted) asc = AlertServiceClientFactory.CreateAlertServiceClient();
                 asc.ConfirmAlertPage(ids.Select(id => id.ToString()).ToArray());
                 var info = ClientCache.Instance.AlertInfos;
                 if (info != null)

@@ -151,8 +151,16 @@ namespace SYTERIA.Alert.IFIXControls
 
         private AlertBlock MatchGFBlock(string category)
         {
-            // Every GF alert lands on g_nbq, whatever its second category.
-            return g_nbq;
+            switch (category)
+            {
+                case "nbq":
+                    return g_nbq;
+                case "gfdw":
+                    return g_dw;
+                default:
+                    // Anything other than the two listed codes counts as g_other.
+                    return g_other;
+            }
         }
 
         private AlertBlock MatchSYZBlock(string category)

@@ -44,8 +44,8 @@ namespace SYTERIA.Alert.IFIXControls
         {
             int level = 0;
             // Stop before changing To, so each Begin starts a fresh flash in the new colour
-            // instead of the previous one.
-            _storyboard.Stop();
+            // instead of the previous one. Stop names this control, the one Begin ran on.
+            _storyboard.Stop(this);
             if (int.TryParse(sender.ToString(), out level))
             {
                 if (level == 3)
@@ -400,12 +400,14 @@ namespace SYTERIA.Alert.IFIXControls
                         {
                             process = new System.Diagnostics.Process();
                             // Shell execute must be off for output redirection; together with
-                            // CreateNoWindow, the program starts without a console window.
+                            // CreateNoWindow, the program starts without a console window. The
+                            // output is read and dropped, so a full pipe never blocks the program.
                             process.StartInfo.UseShellExecute = false;
                             process.StartInfo.RedirectStandardOutput = true;
                             process.StartInfo.FileName = curMenu.Target;
                             process.StartInfo.CreateNoWindow = true;
                             process.Start();
+                            process.BeginOutputReadLine();
                         }
                         else
                         {

@@ -60,7 +60,8 @@ namespace SYTERIA.Alert.IFIXControls
                     // SelectedMenu is set before MenuItemClick is raised. The event carries no
                     // sender or arguments, so handlers must read SelectedMenu.
                     this.SelectedMenu = menu;
-                    MenuItemClick(null, null);
+                    if (MenuItemClick != null)
+                        MenuItemClick(null, null);
                 }
             }
         }
