@@ -29,27 +29,27 @@ namespace SYTERIA.IFIXControls
             Binding binding2 = null;
             if (binding.ToLower() == "basichttpbinding")
             {
-                BasicHttpBinding binding3 = new BasicHttpBinding();
+                BasicHttpBinding basicHttpBinding = new BasicHttpBinding();
                 // int.MaxValue is 2,147,483,647 bytes. For buffered transfer, BasicHttpBinding
                 // requires MaxBufferSize to equal MaxReceivedMessageSize.
-                binding3.MaxBufferSize = 0x7fffffff;
-                binding3.MaxBufferPoolSize = 0x7fffffffL;
-                binding3.MaxReceivedMessageSize = 0x7fffffffL;
-                binding3.ReaderQuotas.MaxStringContentLength = 0x7fffffff;
+                basicHttpBinding.MaxBufferSize = 0x7fffffff;
+                basicHttpBinding.MaxBufferPoolSize = 0x7fffffffL;
+                basicHttpBinding.MaxReceivedMessageSize = 0x7fffffffL;
+                basicHttpBinding.ReaderQuotas.MaxStringContentLength = 0x7fffffff;
                 // Open, close, send and receive timeouts are ten minutes each.
-                binding3.CloseTimeout = new TimeSpan(0, 10, 0);
-                binding3.OpenTimeout = new TimeSpan(0, 10, 0);
-                binding3.ReceiveTimeout = new TimeSpan(0, 10, 0);
-                binding3.SendTimeout = new TimeSpan(0, 10, 0);
-                return binding3;
+                basicHttpBinding.CloseTimeout = new TimeSpan(0, 10, 0);
+                basicHttpBinding.OpenTimeout = new TimeSpan(0, 10, 0);
+                basicHttpBinding.ReceiveTimeout = new TimeSpan(0, 10, 0);
+                basicHttpBinding.SendTimeout = new TimeSpan(0, 10, 0);
+                return basicHttpBinding;
             }
             if (binding.ToLower() == "netnamedpipebinding")
             {
-                NetNamedPipeBinding binding4 = new NetNamedPipeBinding();
+                NetNamedPipeBinding netNamedPipeBinding = new NetNamedPipeBinding();
                 // 65,535,000 bytes is about 62.5 MiB. The same limit is used by every binding
                 // except basic HTTP.
-                binding4.MaxReceivedMessageSize = 65535000L;
-                return binding4;
+                netNamedPipeBinding.MaxReceivedMessageSize = 65535000L;
+                return netNamedPipeBinding;
             }
             if (binding.ToLower() == "netpeertcpbinding")
             {
@@ -57,33 +57,33 @@ namespace SYTERIA.IFIXControls
             }
             if (binding.ToLower() == "nettcpbinding")
             {
-                NetTcpBinding binding5 = new NetTcpBinding();
-                binding5.MaxReceivedMessageSize = 65535000L;
+                NetTcpBinding netTcpBinding = new NetTcpBinding();
+                netTcpBinding.MaxReceivedMessageSize = 65535000L;
                 // This TCP binding has neither transport nor message security.
-                binding5.Security.Mode = SecurityMode.None;
-                return binding5;
+                netTcpBinding.Security.Mode = SecurityMode.None;
+                return netTcpBinding;
             }
             if (binding.ToLower() == "wsdualhttpbinding")
             {
-                WSDualHttpBinding binding6 = new WSDualHttpBinding();
-                binding6.MaxReceivedMessageSize = 65535000L;
-                return binding6;
+                WSDualHttpBinding wsDualHttpBinding = new WSDualHttpBinding();
+                wsDualHttpBinding.MaxReceivedMessageSize = 65535000L;
+                return wsDualHttpBinding;
             }
             if (binding.ToLower() != "webhttpbinding")
             {
                 if (binding.ToLower() == "wsfederationhttpbinding")
                 {
-                    WSFederationHttpBinding binding7 = new WSFederationHttpBinding();
-                    binding7.MaxReceivedMessageSize = 65535000L;
-                    return binding7;
+                    WSFederationHttpBinding wsFederationHttpBinding = new WSFederationHttpBinding();
+                    wsFederationHttpBinding.MaxReceivedMessageSize = 65535000L;
+                    return wsFederationHttpBinding;
                 }
                 if (binding.ToLower() == "wshttpbinding")
                 {
-                    WSHttpBinding binding8 = new WSHttpBinding(SecurityMode.None);
-                    binding8.MaxReceivedMessageSize = 65535000L;
-                    binding8.Security.Message.ClientCredentialType = MessageCredentialType.Windows;
-                    binding8.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
-                    return binding8;
+                    WSHttpBinding wsHttpBinding = new WSHttpBinding(SecurityMode.None);
+                    wsHttpBinding.MaxReceivedMessageSize = 65535000L;
+                    wsHttpBinding.Security.Message.ClientCredentialType = MessageCredentialType.Windows;
+                    wsHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
+                    return wsHttpBinding;
                 }
             }
             return binding2;
@@ -95,7 +95,7 @@ namespace SYTERIA.IFIXControls
             return CreateWCFServiceByURL<T>(url, "wsHttpBinding");
         }
 
-        public static T CreateWCFServiceByURL<T>(string url, string bing)
+        public static T CreateWCFServiceByURL<T>(string url, string binding)
         {
             // A null or empty URL is rejected before any binding or channel is built.
             if (string.IsNullOrEmpty(url))
@@ -103,7 +103,7 @@ namespace SYTERIA.IFIXControls
                 throw new NotSupportedException("this url isn`t Null or Empty!");
             }
             EndpointAddress remoteAddress = new EndpointAddress(url);
-            ChannelFactory<T> factory = new ChannelFactory<T>(CreateBinding(bing), remoteAddress);
+            ChannelFactory<T> factory = new ChannelFactory<T>(CreateBinding(binding), remoteAddress);
             return factory.CreateChannel();
         }
     }

@@ -13,7 +13,7 @@ using SYTERIA.Data;
 namespace SYTERIA.IFIXControls
 {
     /// <summary>
-    ///     UCCurrentWork.xaml 的交互逻辑
+    ///     CurrentWork.xaml 的交互逻辑
     /// </summary>
     public partial class CurrentWork
     {
@@ -21,7 +21,7 @@ namespace SYTERIA.IFIXControls
         /// Set only while LoadData runs and cleared in its finally block, so a tick that finds it
         /// set skips the refresh instead of starting a second load.
         /// </summary>
-        private bool isLoadding = false;
+        private bool isLoading = false;
 
         /// <summary>
         /// Loads once at construction, then every five minutes. The timer is created only after
@@ -48,7 +48,7 @@ namespace SYTERIA.IFIXControls
             today = DateTime.Now;
             txtToday.Text = string.Format("{0}月{1}日，{2}", today.Month, today.Day, CommonMethod.DayOfWeek(today));
 
-            if (isLoadding)
+            if (isLoading)
                 return;
             // Panels must be emptied before reloading, or each tick would append another copy of
             // every block.
@@ -88,7 +88,7 @@ namespace SYTERIA.IFIXControls
         /// </summary>
         private void LoadData()
         {
-            isLoadding = true;
+            isLoading = true;
             try
             {
                 IList<SSPredictModel> sspredict = ClientCache.Instance.SSPredictModels;
@@ -238,7 +238,7 @@ namespace SYTERIA.IFIXControls
             }
             finally
             {
-                isLoadding = false;
+                isLoading = false;
             }
         }
 

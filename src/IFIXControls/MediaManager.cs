@@ -12,15 +12,15 @@ namespace SYTERIA.IFIXControls
     public class MediaManager
     {
         bool isPlaying = false;
-        bool isPlaying2 = false;
+        bool isPlayingCritical = false;
         SoundPlayer soundPlayer;
-        SoundPlayer soundPlayer2;
+        SoundPlayer criticalSoundPlayer;
         DateTime lastPlayTime;
         int repeatPlayInterval;
         /// <summary>
         /// 当前是否正在播放语音
         /// </summary>
-        public bool IsPlaying{get{return isPlaying||isPlaying2;}}
+        public bool IsPlaying{get{return isPlaying||isPlayingCritical;}}
 
         bool isActive = true;
         string keyIsActive = "CALC_ALERTACTIVE";
@@ -33,8 +33,8 @@ namespace SYTERIA.IFIXControls
             AppConfiguration cfg = ClientCache.Instance.AppConfig;
             string file = cfg.ConfigDictionary["AlertMediaFile"];
             this.soundPlayer = new SoundPlayer(file);
-            string file2 = cfg.ConfigDictionary["CriticalMediaFile"];
-            this.soundPlayer2 = new SoundPlayer(file2);
+            string criticalFile = cfg.ConfigDictionary["CriticalMediaFile"];
+            this.criticalSoundPlayer = new SoundPlayer(criticalFile);
             this.lastPlayTime = DateTime.Now.AddDays(-1);
             string interval = cfg.ConfigDictionary["MediaPlayInterval"];
             if (!int.TryParse(interval, out repeatPlayInterval))
@@ -86,13 +86,13 @@ namespace SYTERIA.IFIXControls
             // Only one player loops at a time. Switching to the normal sound stops the critical
             // one first.
             if (isPlaying) return;
-            if (isPlaying2)
+            if (isPlayingCritical)
             {
-                if (this.soundPlayer2 != null)
+                if (this.criticalSoundPlayer != null)
                 {
-                    this.soundPlayer2.Stop();
+                    this.criticalSoundPlayer.Stop();
                 }
-                isPlaying2 = false;
+                isPlayingCritical = false;
             }
             TimeSpan ts = DateTime.Now.Subtract(lastPlayTime);
             // After Silence nothing starts until the interval has passed; with interval 5, that is
@@ -110,7 +110,7 @@ namespace SYTERIA.IFIXControls
         public void Play2()
         {
             // Mirror of Play for the critical sound.
-            if (isPlaying2) return;
+            if (isPlayingCritical) return;
             if (isPlaying)
             {
                 if (this.soundPlayer != null)
@@ -121,10 +121,10 @@ namespace SYTERIA.IFIXControls
             }
             TimeSpan ts = DateTime.Now.Subtract(lastPlayTime);
             if (ts.TotalMinutes < repeatPlayInterval) return;
-            if (this.soundPlayer2 != null)
+            if (this.criticalSoundPlayer != null)
             {
-                this.soundPlayer2.PlayLooping();
-                isPlaying2 = true;
+                this.criticalSoundPlayer.PlayLooping();
+                isPlayingCritical = true;
             }
         }
         /// <summary>
@@ -136,12 +136,12 @@ namespace SYTERIA.IFIXControls
             {
                 this.soundPlayer.Stop();
             }
-            if (this.soundPlayer2 != null)
+            if (this.criticalSoundPlayer != null)
             {
-                this.soundPlayer2.Stop();
+                this.criticalSoundPlayer.Stop();
             }
             isPlaying = false;
-            isPlaying2 = false;
+            isPlayingCritical = false;
         }
         /// <summary>
         /// 刷新告警语音播放状态

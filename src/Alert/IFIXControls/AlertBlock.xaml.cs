@@ -117,12 +117,12 @@ namespace SYTERIA.Alert.IFIXControls
         {
             var block = d as AlertBlock;
             block.blockTitle.Foreground = block.GetTextColor();
-            Storyboard _storyboard = (Storyboard)block.mainBlock.FindResource("sbBorder");
-            ColorAnimation _colorAnimation = (ColorAnimation)_storyboard.Children[0];
-            _storyboard.Stop(block);
-            _colorAnimation.To = block.GetBackColor();
+            Storyboard storyboard = (Storyboard)block.mainBlock.FindResource("sbBorder");
+            ColorAnimation colorAnimation = (ColorAnimation)storyboard.Children[0];
+            storyboard.Stop(block);
+            colorAnimation.To = block.GetBackColor();
             // Controllable Begin so that the next rank change can stop this flash.
-            _storyboard.Begin(block, true);
+            storyboard.Begin(block, true);
         }
 
         private static void OnAlertNumberChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

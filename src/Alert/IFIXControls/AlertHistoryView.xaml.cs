@@ -115,12 +115,12 @@ namespace SYTERIA.Alert.IFIXControls
                 {
                     foreach (var di in dictList)
                     {
-                        ComboBoxItem _item = new ComboBoxItem();
-                        _item.Content = di.Name;
+                        ComboBoxItem subItem = new ComboBoxItem();
+                        subItem.Content = di.Name;
                         // Tag keeps the whole DictItem. The list shows its Name and the filter
                         // uses its Code.
-                        _item.Tag = di;
-                        cmbCategory2.Items.Add(_item);
+                        subItem.Tag = di;
+                        cmbCategory2.Items.Add(subItem);
                     }
                 }
             }
@@ -326,7 +326,7 @@ namespace SYTERIA.Alert.IFIXControls
             return list;
         }
 
-        #region Bien
+        #region 分页
 
         private List<PageItem> pageList;
 

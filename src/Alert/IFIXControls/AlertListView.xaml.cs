@@ -168,18 +168,18 @@ namespace SYTERIA.Alert.IFIXControls
             timer.Start();
         }
 
-        private bool isLoadding = false;
+        private bool isLoading = false;
         private bool isReady = false;
         private AlertServiceClient asc = null;
         private IList<AlertInfo> results = null;
         void LoadData()
         {
             //预防重入
-            if (isLoadding) return;
+            if (isLoading) return;
             // Holds back loads while ShowAlertList resets the filters and until the constructor
             // has finished.
             if (!isReady) return;
-            isLoadding = true;
+            isLoading = true;
             try
             {
                 LoadAlertSnaps(status);
@@ -187,7 +187,7 @@ namespace SYTERIA.Alert.IFIXControls
             catch (Exception)
             { }
             finally
-            { isLoadding = false; }
+            { isLoading = false; }
         }
         private string station = string.Empty;
         private string rank = string.Empty;
@@ -264,9 +264,9 @@ namespace SYTERIA.Alert.IFIXControls
         private void ResetCmbCategory2(string category)
         {
             cmbCategory2.Items.Clear();
-            var itemCateoryAll = new ComboBoxItem();
-            itemCateoryAll.Content = "全部";
-            cmbCategory2.Items.Add(itemCateoryAll);
+            var itemCategoryAll = new ComboBoxItem();
+            itemCategoryAll.Content = "全部";
+            cmbCategory2.Items.Add(itemCategoryAll);
             if (!string.IsNullOrWhiteSpace(category))
             {
                 var dicts = ClientCache.Instance.GetDataDictByCategory(category);
@@ -283,7 +283,7 @@ namespace SYTERIA.Alert.IFIXControls
             }
             // Selecting the new all item clears category2 through cmbCategory2_SelectionChanged,
             // because that item has no Tag.
-            cmbCategory2.SelectedItem = itemCateoryAll;
+            cmbCategory2.SelectedItem = itemCategoryAll;
         }
 
         private void cmbCategory2_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -26,10 +26,10 @@ namespace SYTERIA.Alert.IFIXControls
             timer.Start();
         }
 
-        private bool isLoadding = false;
+        private bool isLoading = false;
         void timer_tick(object sender, EventArgs e)
         {
-            if (isLoadding)
+            if (isLoading)
             { return; }
             LoadData();
         }
@@ -37,7 +37,7 @@ namespace SYTERIA.Alert.IFIXControls
         {
             // Ticks run on the dispatcher thread. The flag is cleared in finally, so a swallowed
             // exception does not block later refreshes.
-            isLoadding = true;
+            isLoading = true;
             try
             {
                 var alertInfos = null as IList<AlertInfo>;
@@ -68,7 +68,7 @@ namespace SYTERIA.Alert.IFIXControls
             catch (Exception)
             { }
             finally
-            { isLoadding = false; }
+            { isLoading = false; }
         }
 
         private AlertBlock BlockMatch(string c1, string c2)

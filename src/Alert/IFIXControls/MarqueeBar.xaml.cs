@@ -30,9 +30,9 @@ namespace SYTERIA.Alert.IFIXControls
             
             AlertBarVM.Instance.BackgroundFlashUpdated += this.OnBackgroundFlashUpdated;
 
-            // The storyboard lives in bd222's resources, and its first child is the ColorAnimation
-            // that flashes bd222's background from transparent.
-            _storyboard = (Storyboard)bd222.FindResource("sbBorder");
+            // The storyboard lives in bdFlash's resources, and its first child is the ColorAnimation
+            // that flashes bdFlash's background from transparent.
+            _storyboard = (Storyboard)bdFlash.FindResource("sbBorder");
             _colorAnimation = (ColorAnimation)_storyboard.Children[0];
         }
 
@@ -349,10 +349,10 @@ namespace SYTERIA.Alert.IFIXControls
             {
                 wid = wid.Insert(2, "01_");
             }
-            var AlertInfos = ClientCache.Instance.AlertInfos;
-            if(AlertInfos!=null)
+            var alertInfos = ClientCache.Instance.AlertInfos;
+            if(alertInfos!=null)
             {
-                var info = AlertInfos.Where(q => q.IsConfirmed == false && q.WindturbineId == wid && (q.Category2 == partName || q.Category3 == partName)).FirstOrDefault();
+                var info = alertInfos.Where(q => q.IsConfirmed == false && q.WindturbineId == wid && (q.Category2 == partName || q.Category3 == partName)).FirstOrDefault();
                 if (info != null)
                     return 1;
             }

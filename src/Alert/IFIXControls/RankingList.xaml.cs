@@ -27,11 +27,11 @@ namespace SYTERIA.Alert.IFIXControls
             timer.Start();
         }
 
-        bool isLoadding = false;
+        bool isLoading = false;
 
         private void timer_tick(object sender, EventArgs e)
         {
-            if (isLoadding)
+            if (isLoading)
                 return;
 
             LoadData();
@@ -39,7 +39,7 @@ namespace SYTERIA.Alert.IFIXControls
 
         private void LoadData()
         {
-            isLoadding = true;
+            isLoading = true;
             try
             {
                 // Rebinds to whatever list the cache currently holds. Failures keep the previous
@@ -47,7 +47,7 @@ namespace SYTERIA.Alert.IFIXControls
                 rankList.ItemsSource = ClientCache.Instance.RankListData;
             }
             catch (Exception) { }
-            finally { isLoadding = false; }
+            finally { isLoading = false; }
         }
 
         /// <summary>

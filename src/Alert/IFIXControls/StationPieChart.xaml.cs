@@ -29,15 +29,15 @@ namespace SYTERIA.Alert.IFIXControls
 
         void timer_tick(object sender, EventArgs e)
         {
-            if (isLoadding)
+            if (isLoading)
             { return; }
             LoadData();
         }
 
-        private bool isLoadding = false;
+        private bool isLoading = false;
         private void LoadData()
         {
-            isLoadding = true;
+            isLoading = true;
             try
             {
                 var items = ClientCache.Instance.StationPieChartData;
@@ -49,7 +49,7 @@ namespace SYTERIA.Alert.IFIXControls
             catch (Exception)
             { }
             finally
-            { isLoadding = false; }
+            { isLoading = false; }
         }
 
         public void DeActive()
