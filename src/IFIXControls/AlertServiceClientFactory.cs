@@ -17,8 +17,7 @@ namespace SYTERIA.IFIXControls
             string remoteAddress = appConfig.ConfigDictionary["WCFServiceUrl"];
             string binding = appConfig.ConfigDictionary["WCFServiceBinding"];
             EndpointAddress address = new EndpointAddress(remoteAddress);
-            Binding binding2 = CreateBinding(binding);
-            return new AlertServiceClient(binding2, address);
+            return new AlertServiceClient(CreateBinding(binding), address);
         }
 
         /// <summary>
@@ -26,16 +25,15 @@ namespace SYTERIA.IFIXControls
         /// </summary>
         private static Binding CreateBinding(string binding)
         {
-            Binding binding2 = null;
             if (binding.ToLower() == "basichttpbinding")
             {
                 BasicHttpBinding basicHttpBinding = new BasicHttpBinding();
                 // int.MaxValue is 2,147,483,647 bytes. For buffered transfer, BasicHttpBinding
                 // requires MaxBufferSize to equal MaxReceivedMessageSize.
-                basicHttpBinding.MaxBufferSize = 0x7fffffff;
-                basicHttpBinding.MaxBufferPoolSize = 0x7fffffffL;
-                basicHttpBinding.MaxReceivedMessageSize = 0x7fffffffL;
-                basicHttpBinding.ReaderQuotas.MaxStringContentLength = 0x7fffffff;
+                basicHttpBinding.MaxBufferSize = int.MaxValue;
+                basicHttpBinding.MaxBufferPoolSize = int.MaxValue;
+                basicHttpBinding.MaxReceivedMessageSize = int.MaxValue;
+                basicHttpBinding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
                 // Open, close, send and receive timeouts are ten minutes each.
                 basicHttpBinding.CloseTimeout = new TimeSpan(0, 10, 0);
                 basicHttpBinding.OpenTimeout = new TimeSpan(0, 10, 0);
@@ -86,7 +84,7 @@ namespace SYTERIA.IFIXControls
                     return wsHttpBinding;
                 }
             }
-            return binding2;
+            return null;
         }
 
         public static T CreateWCFServiceByURL<T>(string url)

@@ -100,7 +100,7 @@ namespace SYTERIA.IFIXControls
         ///     应用程序配置文件异常
         /// </summary>
         public AppConfigException()
-            : base("读取配置文件时出错！")
+            : base(baseMessage)
         {
         }
 
@@ -109,7 +109,7 @@ namespace SYTERIA.IFIXControls
         /// </summary>
         /// <param name="innerException">第一个异常</param>
         public AppConfigException(Exception innerException)
-            : base("读取配置文件时出错！", innerException)
+            : base(baseMessage, innerException)
         {
         }
 

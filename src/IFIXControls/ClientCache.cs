@@ -395,8 +395,7 @@ namespace SYTERIA.IFIXControls
                     // data.
                     if (ClientCache.Instance.DataDict == null)
                     {
-                        IList<DictItem> dict = asc.GetDataDictionary();
-                        ClientCache.Instance.DataDict = dict;
+                        ClientCache.Instance.DataDict = asc.GetDataDictionary();
                     }
                     IList<AlertInfo> alertInfos = asc.GetAlertInfos();
                     // Must be stored before UpdateAlertMediaStatus, which reads this cached list.

@@ -146,7 +146,7 @@ namespace SYTERIA.Alert.IFIXControls
                 case "4":
                     return Color.FromRgb(255, 127, 0);
                 case "5":
-                    return Color.FromRgb(255, 0, 0);
+                    return Colors.Red;
                 default:
                     return Colors.Transparent;
             }
@@ -157,8 +157,7 @@ namespace SYTERIA.Alert.IFIXControls
         /// </summary>
         private SolidColorBrush GetTextColor()
         {
-            var fontColor = new SolidColorBrush(Color.FromRgb(0x0, 0x0, 0x0));
-            return fontColor;
+            return new SolidColorBrush(Colors.Black);
         }
     }
 }

@@ -317,7 +317,7 @@ namespace SYTERIA.Alert.IFIXControls
         public List<PageItem> GetPagesList()
         {
             var list = new List<PageItem>();
-            list.Add(new PageItem(1.ToString(), true, true));
+            list.Add(new PageItem("1", true, true));
 
             for (int i = 2; i <= 5; i++)
             {
@@ -435,7 +435,7 @@ namespace SYTERIA.Alert.IFIXControls
             // The filter is seven comma-separated fields in a fixed order. Empty fields keep their
             // position, so with every combo on 全部 it ends in five empty fields. The end date is
             // moved forward one day so alerts on the end day itself are included.
-            string filter = string.Format("{0},{1},{2},{3},{4},{5},{6}",
+            return string.Format("{0},{1},{2},{3},{4},{5},{6}",
                 this.startDt.ToString("yyyy-MM-dd"),
                 this.endDt.AddDays(1).ToString("yyyy-MM-dd"),
                 this.station,
@@ -443,7 +443,6 @@ namespace SYTERIA.Alert.IFIXControls
                 this.category,
                 this.category2,
                 this.status);
-            return filter;
         }
     }
 }

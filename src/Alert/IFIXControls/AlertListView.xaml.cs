@@ -81,8 +81,7 @@ namespace SYTERIA.Alert.IFIXControls
                 // The list is emptied first. Then the whole alert set is fetched again and
                 // replaces the cache, so every view reading ClientCache sees the confirmations.
                 AlertList.ItemsSource = null;
-                var infos = asc.GetAlertInfos();
-                ClientCache.Instance.AlertInfos = infos;
+                ClientCache.Instance.AlertInfos = asc.GetAlertInfos();
                 LoadData();
             }
             catch (Exception)
@@ -128,7 +127,7 @@ namespace SYTERIA.Alert.IFIXControls
                         {
                             if (c2.Equals(dict.Code))
                             {
-                                cmbCategory2.SelectedItem = item; ;
+                                cmbCategory2.SelectedItem = item;
                                 break;
                             }
                         }
@@ -224,7 +223,7 @@ namespace SYTERIA.Alert.IFIXControls
                 // other value keeps confirmed ones.
                 if (!string.IsNullOrWhiteSpace(status) && status != "2")
                 {
-                    var isConfirmed = status == "0" ? false : true;
+                    var isConfirmed = status != "0";
                     ieResults = ieResults.Where(q => q.IsConfirmed == isConfirmed);
                 }
                 if (!string.IsNullOrWhiteSpace(filter))

@@ -40,7 +40,7 @@ namespace SYTERIA.Alert.IFIXControls
             isLoading = true;
             try
             {
-                var alertInfos = null as IList<AlertInfo>;
+                IList<AlertInfo> alertInfos = null;
                 if (ClientCache.Instance.AlertInfos != null)
                     alertInfos = ClientCache.Instance.AlertInfos.Where(q => q.IsConfirmed == false).ToList();
                 // A null cache also skips the reset, so the blocks keep their last counts instead
@@ -218,9 +218,7 @@ namespace SYTERIA.Alert.IFIXControls
             int i2;
             if (!int.TryParse(r2, out i2))
                 return false;
-            if (i1 > i2)
-                return true;
-            return false;
+            return i1 > i2;
         }
 
         /// <summary>

@@ -123,9 +123,8 @@ namespace SYTERIA.Alert.IFIXControls
         /// </summary>
         private void alertContent_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            var idstr = txtSnapId.Text;
             long id;
-            long.TryParse(idstr, out id);
+            long.TryParse(txtSnapId.Text, out id);
             if (id <= 0)
                 return;
             var snap = ClientCache.Instance.GetSnapById(id);

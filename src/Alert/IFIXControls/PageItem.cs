@@ -7,7 +7,7 @@ namespace SYTERIA.Alert.IFIXControls
         /// <summary>
         /// Fields are set directly, so constructing a current page raises no PageSelected.
         /// </summary>
-        public PageItem(String page, bool isCurrentPage, bool isClickable)
+        public PageItem(string page, bool isCurrentPage, bool isClickable)
         {
             this.page = page;
             this.isCurrentPage = isCurrentPage;
@@ -49,5 +49,5 @@ namespace SYTERIA.Alert.IFIXControls
         }
         
         public event EventHandler PageSelected;
-    };
+    }
 }

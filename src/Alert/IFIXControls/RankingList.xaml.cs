@@ -74,10 +74,9 @@ namespace SYTERIA.Alert.IFIXControls
                 var model = rankList.SelectedItem as RankingModel;
                 if(model!=null)
                 {
-                    var objName = model.ObjectName;
                     // The sender is the selected row's ObjectName. A double-click with no
                     // RankingModel selected raises nothing.
-                    RankItemDoubleClick(objName, e);
+                    RankItemDoubleClick(model.ObjectName, e);
                 }
             }
         }

@@ -44,7 +44,7 @@ namespace SYTERIA.Alert.IFIXControls
                 // Shows the nine stations with the highest Total. OrderByDescending is stable, so
                 // ties keep cache order. A null StationPieChartData throws here, the exception is
                 // swallowed, and the chart keeps its last data.
-                pieChart.ItemsSource = items.OrderByDescending(a => a.Total).Take(9).ToArray<RankingModel>();
+                pieChart.ItemsSource = items.OrderByDescending(a => a.Total).Take(9).ToArray();
             }
             catch (Exception)
             { }
